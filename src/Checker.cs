@@ -43,7 +43,9 @@ namespace LibFeedback
             // The EPAIR, IP, PRIMARYVERTEXTRACK and RSLOPE checks are not defined in this file.
             AddTrkCheck(new Check_Trk_EPAIR_ATTACHED_TO_PRIMARYVERTEX());
             AddTrkCheck(new Check_Trk_IP());
+            AddTrkCheck(new Check_Trk_LOWMOMENTUM_ATTACHED_TO_PRIMARYVERTEX());
             AddTrkCheck(new Check_Trk_LOWMOMENTUM_FLAG());
+            AddTrkCheck(new Check_Trk_PRIMARYVERTEXTRACK_FLAG());
             AddTrkCheck(new Check_Trk_PRIMARYVERTEXTRACK_NOT_ATTACHED_TO_PRIMARYVERTEX());
             AddTrkCheck(new Check_Trk_RSLOPE());
 
@@ -66,8 +68,6 @@ namespace LibFeedback
             AddEveCheck(new Check_Eve_PrimaryVertex_Presence());
             AddEveCheck(new Check_Eve_PrimaryVertex_Uniqueness());
             AddEveCheck(new Check_Eve_Vertex_Presence());
-            // Check_Trk_LOWMOMENTUM_ATTACHED_TO_PRIMARYVERTEX is defined below but not added, so
-            // it never runs.
             AddEveCheck(new Check_Eve_No_Event_Number());	
         }
         //METHODS
