@@ -427,7 +427,7 @@ namespace LibFeedback
 
                         if (date != DateTime.MinValue)
                         {
-                            rep.WriteLine("Feedbacks data taken from " + source + " on the " + date.ToString("dd-MMM-yyyy hh:mm:ss") + ".\r\n");
+                            rep.WriteLine("Feedbacks data taken from " + source + " on the " + date.ToString("dd-MMM-yyyy HH:mm:ss") + ".\r\n");
                         }
                         else
                         {
