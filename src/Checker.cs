@@ -627,10 +627,10 @@ namespace LibFeedback
 
              if (trk.DECAYSEARCH == "LOWP")
              {
-                 // Flags only when both RMS slopes are under 0.02; -1 on either one means not
+                 // Flags only when both RMS slopes are at most 0.02; -1 on either one means not
                  // measured and skips the warning. For example, 0.01 and 0.015 warn, while 0.01
                  // and -1 do not.
-                 if ((trk.RMSSLOPEL < 0.02 && trk.RMSSLOPET < 0.02) && (trk.RMSSLOPEL != -1 && trk.RMSSLOPET != -1))
+                 if ((trk.RMSSLOPEL <= 0.02 && trk.RMSSLOPET <= 0.02) && (trk.RMSSLOPEL != -1 && trk.RMSSLOPET != -1))
                  {
                      errs.Add(new Error(trk.line, er_tp, er_lv, -1, trk.ID, -1));
                  }
