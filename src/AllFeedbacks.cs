@@ -70,6 +70,7 @@ namespace LibFeedback
                     string time_string = info_file.ReadLine ();
                     string[] time_args = time_string.Split (' ');
                     string source_string = info_file.ReadLine ();
+                    info_file.Close ();
                     
                     
                     // info.txt must hold at least three lines. The date line is split on spaces
@@ -232,6 +233,7 @@ namespace LibFeedback
                         description = tmp.Substring(ver_tmp.Length);
                     }
                 }
+                versions_file.Close();
             }
             return description;
         }

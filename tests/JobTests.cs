@@ -69,6 +69,8 @@ namespace LibFeedback.Tests
             Assert.All(all.versions, v => Assert.Single(v.events));
             Assert.Equal(3, pb.Maximum);
             Assert.Equal(3, pb.Value);
+            foreach (string f in new[] { "info.txt", "versions.txt" })
+                new FileStream(Path.Combine(Data, f), FileMode.Open, FileAccess.Read, FileShare.None).Close();
 
             Assert.Empty(Load(Path.Combine(Data, "missing")).events);
         }
