@@ -120,15 +120,21 @@ namespace LibFeedback
         public void Write(string file_path)
         {
             StreamWriter sw = new StreamWriter(file_path);
-            foreach (Vertex v in vertices)
+            try
             {
-                v.Write(ref sw);
+                foreach (Vertex v in vertices)
+                {
+                    v.Write(ref sw);
+                }
+                foreach (Track t in tracks)
+                {
+                    t.Write(ref sw);
+                }
             }
-            foreach (Track t in tracks)
+            finally
             {
-                t.Write(ref sw);
+                sw.Close();
             }
-            sw.Close();
         }
         public void WriteSummary(ref StreamWriter sw)
         {   string temp;
