@@ -512,13 +512,13 @@ namespace LibFeedback
             this.tr = track;
             // The en-US culture makes the doubles parse with '.' as the decimal separator whatever
             // the machine locale is. The two integer fields are parsed with the current culture.
-            CultureInfo vic = new CultureInfo("en-US");
+            CultureInfo MyCultureInfo = new CultureInfo("en-US");
             this.ID_PLATE = Convert.ToInt32(line.content[0]);
-            this.POSX = Convert.ToDouble(line.content[1], vic);
-            this.POSY = Convert.ToDouble(line.content[2], vic);
-            this.POSZ = Convert.ToDouble(line.content[3], vic);
-            this.SLOPEX = Convert.ToDouble(line.content[4], vic);
-            this.SLOPEY = Convert.ToDouble(line.content[5], vic);
+            this.POSX = Convert.ToDouble(line.content[1], MyCultureInfo);
+            this.POSY = Convert.ToDouble(line.content[2], MyCultureInfo);
+            this.POSZ = Convert.ToDouble(line.content[3], MyCultureInfo);
+            this.SLOPEX = Convert.ToDouble(line.content[4], MyCultureInfo);
+            this.SLOPEY = Convert.ToDouble(line.content[5], MyCultureInfo);
             this.TRACKTYPE = line.content[6];
             this.TRACKMODE = line.content[7];
             this.GRAINS = Convert.ToInt32(line.content[8]);
