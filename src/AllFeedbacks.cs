@@ -417,9 +417,7 @@ namespace LibFeedback
                     f.Delete();
                 
             }
-            var cenum = typeof(lab);
-            string[] cenumArr = Enum.GetNames(cenum);
-            foreach (string cname in cenumArr)
+            foreach (string cname in Enum.GetNames(typeof(lab)))
             {
                 foreach (Lab l in laboratories)
                 {
