@@ -83,7 +83,7 @@ namespace LibFeedback
         /// </summary>
         public string Write()
         {
-            return ((level.ToString() + ": "+ type.ToString() + " " + this.GetWrongElement() + "       " + this.GetDescription().Replace("\r\n", "  ")));
+            return (level.ToString() + ": "+ type.ToString() + " " + this.GetWrongElement() + "       " + this.GetDescription().Replace("\r\n", "  "));
         }
 
         /// <summary>
